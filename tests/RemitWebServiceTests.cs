@@ -36,6 +36,18 @@ public class RemitWebServiceTests
 
     static string Field(XElement row, string name) => (string)row.Element(Ns + name)!;
 
+    // checkTransactionStatus reports the status, and V2 then refuses the transaction with that status row.
+    static async Task<XElement> AssertStatusAndRefusedByV2(string trnxnumber, string status)
+    {
+        var row = Assert.Single(await Pull("checkTransactionStatus", trnxnumber));
+        Assert.Equal(status, Field(row, "status"));
+
+        var refused = Assert.Single(await Pull("pullTorneViaTransaction", trnxnumber));
+        Assert.Equal(status, Field(refused, "status"));
+        Assert.Null(refused.Element(Ns + "trnxnumber"));
+        return row;
+    }
+
     [Fact]
     public async Task GetTorneViaTransactionAnswersTrimmedDetailsAndRoundedAmount()
     {
@@ -72,13 +84,8 @@ public class RemitWebServiceTests
         Assert.Equal("996", Field(row, "status"));
         Assert.Equal("PAID", Field(row, "status_name"));
 
-        var status = Assert.Single(await Pull("checkTransactionStatus", "TRX1004"));
-        Assert.Equal("996", Field(status, "status"));
+        var status = await AssertStatusAndRefusedByV2("TRX1004", "996");
         Assert.Equal("Paid at counter", Field(status, "reason"));
-
-        var refused = Assert.Single(await Pull("pullTorneViaTransaction", "TRX1004"));
-        Assert.Equal("996", Field(refused, "status"));
-        Assert.Null(refused.Element(Ns + "trnxnumber"));
     }
 
     [Fact]
@@ -86,13 +93,8 @@ public class RemitWebServiceTests
     {
         Assert.Equal("TRX1005", Field(Assert.Single(await Pull("getTorneViaTransaction", "TRX1005")), "trnxnumber"));
 
-        var status = Assert.Single(await Pull("checkTransactionStatus", "TRX1005"));
-        Assert.Equal("203", Field(status, "status"));
+        var status = await AssertStatusAndRefusedByV2("TRX1005", "203");
         Assert.Equal("PROCESSED", Field(status, "status_name"));
-
-        var refused = Assert.Single(await Pull("pullTorneViaTransaction", "TRX1005"));
-        Assert.Equal("203", Field(refused, "status"));
-        Assert.Null(refused.Element(Ns + "trnxnumber"));
 
         Assert.Equal("TRX1005", Field(Assert.Single(await Pull("getTorneViaTransaction", "TRX1005")), "trnxnumber"));
     }
