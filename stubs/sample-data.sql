@@ -12,7 +12,7 @@ INSERT INTO tbl_transactions (trnxnumber, pickuprefno, memberid, branch, product
   receiverlastname, receiverphone, amount, currencies, vc_address, prov_name, town_name, brgy_name, trnxmessage) VALUES
   ('TRX1001', 'PU1001', 'M1001', 'TOR01', 'ANYWHERE', ' Juan  ', ' Dela ', '  Santos', ' 0917-555-0001 ', 12345.60, 'PHP',
    ' 45 Rizal St ', ' CEBU ', ' CEBU CITY ', ' LAHUG ', 'For the tuition'),
-  ('TRX1002', 'PU1002', 'M1002', 'VAN01', 'ANYWHERE', 'Pedro', 'M', 'Cruz', '0917-555-0002', 5000.00, 'PHP',
+  ('TRX1002', 'PU1002', 'M1002', 'VAN01', 'ANYWHERE', 'Pedro', 'M', 'Cruz', '0917-555-0002', 5000.75, 'PHP',
    '9 Mabini St', 'LAGUNA', 'CALAMBA', 'REAL', 'Happy birthday'),
   ('TRX1003', 'PU1003', 'M1003', 'CAL01', 'ANYWHERE', 'Rosa', 'L', 'Garcia', '0917-555-0003', 7500.25, 'PHP',
    '3 Luna St', 'ILOILO', 'ILOILO CITY', 'JARO', 'For the rent'),

@@ -49,14 +49,14 @@ public class RemitWebServiceTests
     }
 
     [Fact]
-    public async Task GetTorneViaTransactionAnswersTrimmedDetailsAndRoundedAmount()
+    public async Task GetTorneViaTransactionAnswersTrimmedDetailsAndAmountWithCents()
     {
         var row = Assert.Single(await Pull("getTorneViaTransaction", "TRX1001"));
         Assert.Equal("TRX1001", Field(row, "trnxnumber"));
         Assert.Equal("Maria", Field(row, "memberfirstname"));
         Assert.Equal("Santos", Field(row, "receiverlastname"));
         Assert.Equal("CEBU CITY", Field(row, "town_name"));
-        Assert.Equal("12346", Field(row, "amount"));
+        Assert.Equal("12345.60", Field(row, "amount"));
     }
 
     [Fact]
@@ -64,7 +64,7 @@ public class RemitWebServiceTests
     {
         var row = Assert.Single(await Pull("pullTorneViaTransaction", "TRX1002"));
         Assert.Equal("Pedro", Field(row, "receiverfirstname"));
-        Assert.Equal("5000", Field(row, "amount"));
+        Assert.Equal("5000.75", Field(row, "amount"));
     }
 
     [Fact]

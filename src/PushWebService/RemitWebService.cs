@@ -79,7 +79,7 @@ namespace RemitWCFService
                             {
                                 if(int.Parse(dr["status"].ToString()) != 804 && int.Parse(dr["status"].ToString()) != 805)
                                 {
-                                    amount = string.Format("{0:N0}", decimal.Parse(dr["amount"].ToString()));
+                                    amount = string.Format("{0:N2}", decimal.Parse(dr["amount"].ToString()));
 
                                     IsProcessed = retval("select id from tbl_partners_pull_api where trnxnumber=@trnxnumber", new MySqlParameter("@trnxnumber", dr["trnxnumber"].ToString().Trim()));
 
@@ -244,7 +244,7 @@ namespace RemitWCFService
                             {
                                 if (int.Parse(dr["status"].ToString()) != 203 && int.Parse(dr["status"].ToString()) != 804 && int.Parse(dr["status"].ToString()) != 805 && int.Parse(dr["status"].ToString()) != 996)
                                 {
-                                    amount = string.Format("{0:N0}", decimal.Parse(dr["amount"].ToString()));
+                                    amount = string.Format("{0:N2}", decimal.Parse(dr["amount"].ToString()));
 
                                     IsProcessed = retval("select id from tbl_partners_pull_api where trnxnumber=@trnxnumber", new MySqlParameter("@trnxnumber", dr["trnxnumber"].ToString().Trim()));
 
